@@ -35,7 +35,7 @@ public class GameLogic : MonoBehaviour
 	public static uint PINK = 7;
 	public static int MAX_MOVES = 48;
 	float startDelay = 2.0F;
-	public InputHandler inputmanager;
+	public InputDelegate inputmanager;
 	public UnityEngine.GameObject videoNoise;
 	public GameObject board;
 	[System.Serializable]
@@ -224,7 +224,7 @@ public class GameLogic : MonoBehaviour
 					// controller being assigned to specific ghost
 					if ((controllersAssigned [h] == -1) && (inputmanager.rawButtons [h])) {
 						l = (int)currentlyCalibrating;
-						inputmanager.controllerIndex [l] = h;
+						inputmanager.controllerIndex [l] = (uint)h;
 						controllersAssigned [h] = l;
 
 						ghosts [l].Flash (false);
