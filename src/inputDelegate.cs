@@ -131,7 +131,7 @@ public class InputDelegate {
 		} else {
 			axes[0].x = 0;
 		}
-			
+		
 		//Every player reads its pad, if it has one; only the keyboard slots 0 and 8 read anything else
 		for (int i=0; i<16; i++) {
 			if (i != 0 && i != 8) {

@@ -154,9 +154,11 @@ public class GameTests
 	[Fact]
 	public void AutoplayMovesEveryJoinedPlayerUntilResetAndToggledOff()
 	{
-		Game game = new Game("z", "3000");
-		uint[] movers = game.logic.moveList.Cast<Move>().Select(m => m.ghost).Distinct().ToArray();
-		Assert.True(movers.Length > 4);
+		// Player 0 stays human; every other player that joined has moved.
+		Game game = new Game("z", "2000");
+		uint[] joined = Enumerable.Range(1, 15).Where(i => game.Ghost(i).score >= 0).Select(i => (uint)i).ToArray();
+		Assert.True(joined.Length > 8);
+		Assert.Equal(joined, game.logic.moveList.Cast<Move>().Select(m => m.ghost).Distinct().OrderBy(g => g));
 
 		game.Feed("r");
 		Assert.Equal(GameLogic.STATE_AWAIT_PLAYERS, game.logic.state);

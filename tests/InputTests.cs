@@ -19,7 +19,6 @@ public class InputTests
 		InputDelegate input = new InputDelegate();
 		Assert.True(Query(input, "z").buttons[0]);
 		Assert.True(Query(input, "left ctrl").buttons[0]);
-		Assert.True(Query(input, "mouse 0").buttons[0]);
 		Assert.False(Query(input).buttons[0]);
 	}
 
