@@ -120,7 +120,7 @@ public class Ghost {
 	}
 	
 	// Rook: straight; bishop: diagonal; pawn: straight ahead and the forward diagonals; queen and king: all
-	public virtual bool MayTake(uint d) {
+	private bool MayTake(uint d) {
 		if (piece.type == GameLogic.ROOK)
 			return d % 2 == 1;
 		if (piece.type == GameLogic.BISHOP)
