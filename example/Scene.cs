@@ -97,8 +97,6 @@ public class Scene
 	void Step()
 	{
 		Host.Frame(1 / 60f);
-		Input.keysDown.Clear();
-		Input.axes.Clear();
 		string t = "[" + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + "] ";
 		if (logic.state != lastState) {
 			lastState = logic.state;
