@@ -395,7 +395,7 @@ public class GameLogic : MonoBehaviour
 			}
 			//Randomize Order
 			for (i=ghosts.Length-1; i>=1; i--) {
-				j = Random.Range (0, i);
+				j = Random.Range (0, i + 1);
 
 				k = (ghostOrder [j]);
 				ghostOrder [j] = ghostOrder [i];
@@ -583,7 +583,7 @@ public class GameLogic : MonoBehaviour
 		}
 		//Destroy all gameobject children
 		foreach (UnityEngine.Transform t in transform) {
-			DestroyImmediate (t);
+			DestroyImmediate (t.gameObject);
 		}
 		pieces = null;
 		ghosts = null;

@@ -222,17 +222,17 @@ public class PieceVisual : MonoBehaviour
 		else if(leftArrow.gameObject.activeSelf)
 		{
 			leftArrow.localScale = new Vector3(-relativeScale, leftArrow.localScale.y, leftArrow.localScale.z);
-			straightArrow.localScale = new Vector3(straightArrow.localScale.x, relativeScale, straightArrow.localScale.z);
+			leftArrow.localScale = new Vector3(leftArrow.localScale.x, relativeScale, leftArrow.localScale.z);
 		}
 		else if(rightArrow.gameObject.activeSelf)
 		{
 			rightArrow.localScale = new Vector3(-relativeScale, rightArrow.localScale.y, rightArrow.localScale.z);
-			straightArrow.localScale = new Vector3(straightArrow.localScale.x, relativeScale, straightArrow.localScale.z);
+			rightArrow.localScale = new Vector3(rightArrow.localScale.x, relativeScale, rightArrow.localScale.z);
 		}
 		else if(twinArrow.gameObject.activeSelf)
 		{
 			twinArrow.localScale = new Vector3(-relativeScale, twinArrow.localScale.y, twinArrow.localScale.z);
-			straightArrow.localScale = new Vector3(straightArrow.localScale.x, relativeScale, straightArrow.localScale.z);
+			twinArrow.localScale = new Vector3(twinArrow.localScale.x, relativeScale, twinArrow.localScale.z);
 		}
 
 		// The select sound is skipped while any clip is playing, so repeated calls during a drag
@@ -496,5 +496,9 @@ public class PieceVisual : MonoBehaviour
 		DestroyImmediate(disc.renderer.material);
 		DestroyImmediate(glow.renderer.material);
 		DestroyImmediate(glowTrail.renderer.material);
+		DestroyImmediate(straightArrow.gameObject.renderer.material);
+		DestroyImmediate(leftArrow.gameObject.renderer.material);
+		DestroyImmediate(rightArrow.gameObject.renderer.material);
+		DestroyImmediate(twinArrow.gameObject.renderer.material);
 	}
 }

@@ -74,6 +74,11 @@ public class GhostTests
 		ghost.UpdatePawnSelector();                     // but a pawn takes only diagonally
 		Assert.Equal(Ghost.NOMOVE, ghost.direction);
 		Assert.False(look.straightArrow.gameObject.activeSelf);
+
+		ghost.piece.hasGhost = false;
+		game.logic.InhabitPiece(game.At(1, 0), ghost);  // a knight's arrow is stretched, not the hidden straight one
+		ghost.MoveSelector(0, 1);
+		Assert.Equal(2f, look.twinArrow.localScale.y);
 	}
 
 	[Fact]
