@@ -6,15 +6,15 @@ public class GameLogic : MonoBehaviour
 	public int weaselIndex = 0;
 	public static int[] weasel = new int[] { 0, 5, 5, 7, 7, 9, 12, 9, 5, 0, 5, 5, 7, 10, 9, 5, 0, 5, 5, 7, 7, 9, 12, 9, 5, 14, 7, 10, 9, 5 };
 	public bool autoPlay = true;
-	public static uint STATE_AWAIT_PLAYERS = 0;
-	public static uint STATE_FILL_TEAMS = 1;
-	public static uint STATE_GAME_STARTING = 2;
-	public static uint STATE_GAME_IN_PROGRESS = 3;
-	public static uint STATE_CHECKMATE = 4;
-	public static uint STATE_GAME_OVER = 5;
-	public static uint STATE_CONTROLLER_CALIBRATION = 6;
-	public static uint STATE_REWIND = 7;
-	public static uint STATE_REPLAY = 8;
+	public const uint STATE_AWAIT_PLAYERS = 0;
+	public const uint STATE_FILL_TEAMS = 1;
+	public const uint STATE_GAME_STARTING = 2;
+	public const uint STATE_GAME_IN_PROGRESS = 3;
+	public const uint STATE_CHECKMATE = 4;
+	public const uint STATE_GAME_OVER = 5;
+	public const uint STATE_CONTROLLER_CALIBRATION = 6;
+	public const uint STATE_REWIND = 7;
+	public const uint STATE_REPLAY = 8;
 	public static uint LEFT = 0;
 	public static uint RIGHT = 1;
 	public static uint PAWN = 0;
@@ -197,7 +197,7 @@ public class GameLogic : MonoBehaviour
 		}
 
 		switch (state) {
-		case 6:
+		case STATE_CONTROLLER_CALIBRATION:
 			// controller calibration
 			// check for bumper presses
 			int h;
@@ -246,8 +246,7 @@ public class GameLogic : MonoBehaviour
 			}
 			break;
 	        
-		case 0:
-			// STATE_AWAIT_PLAYERS
+		case STATE_AWAIT_PLAYERS:
 			// show the "press any button to join" screen
 			waitingText.GetComponent<TextMesh> ().text = "PRESS BUTTON TO JOIN";
 
@@ -281,7 +280,7 @@ public class GameLogic : MonoBehaviour
 			}
 			break;
 
-		case 1:
+		case STATE_FILL_TEAMS:
 			// allow players to select between different pieces on the left or right			
 			for (i=0; i<ghosts.Length; i++) {
 				if (ghosts [i].piece != null) {
@@ -350,8 +349,7 @@ public class GameLogic : MonoBehaviour
 			}
 			break;
 	
-		case 2:
-			//STATE_GAME_STARTING
+		case STATE_GAME_STARTING:
 			//count down, move to next state when done
 			startCountdown -= Time.deltaTime;
 
@@ -371,8 +369,7 @@ public class GameLogic : MonoBehaviour
 			}
 			break;
 
-		case 3:
-			//STATE_GAME_IN_PROGRESS
+		case STATE_GAME_IN_PROGRESS:
 			timeSinceLastMove += Time.deltaTime;
 
 			// if players haven't moved in 10 seconds, show the countdown. If they haven't moved in 14 seconds, reset the game
@@ -430,8 +427,7 @@ public class GameLogic : MonoBehaviour
 			CameraControl ();
 			break;
 	
-		case 4:
-			//STATE_CHECKMATE
+		case STATE_CHECKMATE:
 			restartCountdown -= Time.deltaTime;
 
 			// if restart timer elapses, move to state where video noise begins to play
@@ -444,7 +440,7 @@ public class GameLogic : MonoBehaviour
 			}
 			break;
 
-		case 7://STATE_REWIND
+		case STATE_REWIND:
 			// undo each move in turn, waiting 0.01 seconds after each
 			if (readyToUndo) {
 				if ( movesUndone < moveList.length) {
@@ -465,7 +461,7 @@ public class GameLogic : MonoBehaviour
 			CameraControl ();
 			break;
 
-		case 8://STATE_REPLAY
+		case STATE_REPLAY:
 			// redo each move, slowing down towards the end of the replay
 			if (readyToUndo) {
 				if ( movesUndone < moveList.length) {
@@ -508,8 +504,7 @@ public class GameLogic : MonoBehaviour
 			CameraControl ();
 			break;
 
-		case 5:
-			//STATE_GAME_OVER
+		case STATE_GAME_OVER:
 			restartCountdown -= Time.deltaTime;
 			// ShowEndgameContent shows one stage per call and re-arms this flag after 2 s, so the
 			// five results stages appear in sequence.
