@@ -133,9 +133,9 @@ public class GameLogic : MonoBehaviour
 		int i;
 		int j;
 		int k;
-		string hobj = " ";
-		hobj += "Pad " + 0 + " X:" + inputmanager.axes[0].x + " Y: " + inputmanager.axes[0].y + " B1: " + inputmanager.buttons[0];
-		debugText.text = hobj;
+		string debugLine = " ";
+		debugLine += "Pad " + 0 + " X:" + inputmanager.axes[0].x + " Y: " + inputmanager.axes[0].y + " B1: " + inputmanager.buttons[0];
+		debugText.text = debugLine;
 
 		// check for A key to toggle autoplay
 		if (Input.GetKeyDown ("a")) {
@@ -295,33 +295,33 @@ public class GameLogic : MonoBehaviour
 				}
 			}
 			// check for ghosts who wish to join
-			bool effWit = false;
+			bool free = false;
 			for (i=0; i<ghosts.Length; i++) {
 				if (ghosts [i].piece == null && inputmanager.buttons [i]) {			
 					// ghost i wishes to join, inhabit the next piece in the inhabitOrder list.
 					if (i<8) {
-						effWit = true;
+						free = true;
 						// search through all of the white pieces to find one that isn't inhabited already
 						for (j=0; j<inhabitOrderWhite.length; j++) {	
 							if (!pieces [((int)(inhabitOrderWhite [j]))].hasGhost) {
-								if (effWit) {
+								if (free) {
 									InhabitPiece (pieces [((int)(inhabitOrderWhite [j]))], ghosts [i]);
 									whitePiecesInhabited++;
 									// Each late joiner adds a second to the wait, capped at 3 s.
 									startCountdown = Mathf.Clamp (startCountdown + 1, 0, 3);
-									effWit =false;
+									free = false;
 								}
 							}
 						}
 					} else {
-						effWit = true;
+						free = true;
 						for (j=0; j<inhabitOrderBlack.length; j++) {	
 							if (!pieces [((int)(inhabitOrderBlack [j]))].hasGhost) {
-								if (effWit) {
+								if (free) {
 									InhabitPiece (pieces [((int)(inhabitOrderBlack [j]))], ghosts [i]);
 									blackPiecesInhabited++;
 									startCountdown = Mathf.Clamp (startCountdown + 1, 0, 3);
-									effWit = false;
+									free = false;
 								}
 							}
 						}
@@ -401,11 +401,8 @@ public class GameLogic : MonoBehaviour
 			// actually activate ghost list (created above)
 			for (i=0; i<ghosts.Length; i++) {			
 				if (ghosts [ghostOrder [i]].piece != null) {
-					Piece curpiece = ghosts [ghostOrder [i]].piece as Piece;
-					uint curpiecetype = curpiece.type;
-
 					ghosts [ghostOrder [i]].TrimSelectorExtent ();
-					if (curpiecetype == PAWN) {
+					if (ghosts [ghostOrder [i]].piece.type == PAWN) {
 						ghosts [ghostOrder [i]].UpdatePawnSelector ();
 					}			
 					// move piece
@@ -704,11 +701,11 @@ public class GameLogic : MonoBehaviour
 		// set game objects for GOAT
 		Goat = (GameObject)UnityEngine.Object.Instantiate (ghosts [goatIndex].piece.prefab, ghosts [goatIndex].piece.prefab.transform.position, ghosts [goatIndex].piece.prefab.transform.rotation);
 		Goat.transform.parent = PieceContainer;
-		GameObject g2 = (GameObject)UnityEngine.Object.Instantiate (ghosts [goatIndex].prefab, ghosts [goatIndex].prefab.transform.position, ghosts [goatIndex].prefab.transform.rotation);
-		g2.transform.parent = Goat.transform;
-		g2.SendMessage ("enableArrow", Ghost.ARROW_NONE);
-		g2.SendMessage ("LightsOn");
-		g2.SetActive (true);
+		GoatGhost = (GameObject)UnityEngine.Object.Instantiate (ghosts [goatIndex].prefab, ghosts [goatIndex].prefab.transform.position, ghosts [goatIndex].prefab.transform.rotation);
+		GoatGhost.transform.parent = Goat.transform;
+		GoatGhost.SendMessage ("enableArrow", Ghost.ARROW_NONE);
+		GoatGhost.SendMessage ("LightsOn");
+		GoatGhost.SetActive (true);
 		Goat.transform.position = new Vector3 (42, 9, 72F);
 		Goat.SetActive (false);
 
@@ -931,9 +928,8 @@ public class GameLogic : MonoBehaviour
 
 	public virtual IEnumerator showStalemateWarning ()
 	{
-		bool tru = true;
 		readyToShowWarning = false;
-		if (textUp == tru) {
+		if (textUp) {
 			waitingText.animation.Play ("TextZoomIn", PlayMode.StopAll);
 			textUp = false;
 		}
@@ -1075,7 +1071,7 @@ public class GameLogic : MonoBehaviour
 		int j;
 		GameObject g = null;
 		Vector3 v;
-		uint u;
+		uint col;
 
 		moveList = new UnityScript.Lang.Array ();
 		moveNum = 0;
@@ -1118,29 +1114,29 @@ public class GameLogic : MonoBehaviour
 		}
 		//Create pieces
 		for (i=0; i<pieces.Length; i++) {
-			u = (uint)(i % 8);//col
-			uint v2;
+			col = (uint)(i % 8);
+			uint row;
 			// Black pieces occupy rows 6 and 7, so i/8 (2 or 3 for i in 16..31) is shifted by 4.
 			// For example, i = 27 gives column 3, row 3 + 4 = 7.
 			if (i >= 16)
-				v2 = (uint)Mathf.Floor (i / 8) + 4;
+				row = (uint)Mathf.Floor (i / 8) + 4;
 			else
-				v2 = (uint)Mathf.Floor (i / 8);//row
+				row = (uint)Mathf.Floor (i / 8);
 	
 			
 			uint type;
 			// Only rows 0 and 7 hold back-rank pieces; column 3 is the king and column 4 the
-			// queen. The final PAWN branch is never reached, because u is always 0..7.
-			if (v2 == 0 || v2 == 7) {
-				if (u == 0 || u == 7)
+			// queen. The final PAWN branch is never reached, because col is always 0..7.
+			if (row == 0 || row == 7) {
+				if (col == 0 || col == 7)
 					type = GameLogic.ROOK;
-				else if (u == 1 || u == 6)
+				else if (col == 1 || col == 6)
 					type = GameLogic.KNIGHT;
-				else if (u == 2 || u == 5)
+				else if (col == 2 || col == 5)
 					type = GameLogic.BISHOP;
-				else if (u == 3)
+				else if (col == 3)
 					type = GameLogic.KING;
-				else if (u == 4)
+				else if (col == 4)
 					type = GameLogic.QUEEN;
 				else
 					type = GameLogic.PAWN;
@@ -1154,15 +1150,15 @@ public class GameLogic : MonoBehaviour
 			else
 				team = GameLogic.BLACK;
 			
-			v = new Vector3 (squareWidth * u, 0, squareWidth * v2);
+			v = new Vector3 (squareWidth * col, 0, squareWidth * row);
 			g = (GameObject)UnityEngine.Object.Instantiate (piecePrefab, v, Quaternion.identity);
 			g.transform.parent = PieceContainer;
 			if (team == GameLogic.WHITE)
-				pieces [i] = new Piece (u, v2, type, team, g, (uint)i, this, leftVoice);
+				pieces [i] = new Piece (col, row, type, team, g, (uint)i, this, leftVoice);
 			else
-				pieces [i] = new Piece (u, v2, type, team, g, (uint)i, this, rightVoice);
-			map [u, v2].occupant = pieces [i] as Piece;
-			map [u, v2].occupied = true;
+				pieces [i] = new Piece (col, row, type, team, g, (uint)i, this, rightVoice);
+			map [col, row].occupant = pieces [i];
+			map [col, row].occupied = true;
 		}
 	}
 }
