@@ -30,9 +30,9 @@ public class Piece {
 	public Piece () {
 	}
 	
-	public Piece (uint rank, uint file, uint _type, uint _team, GameObject _object, uint _index, GameLogic _parent, GameObject _voice) {
-		x = rank;
-		y = file;
+	public Piece (uint _x, uint _y, uint _type, uint _team, GameObject _object, uint _index, GameLogic _parent, GameObject _voice) {
+		x = _x;
+		y = _y;
 		prefab = _object;
 		index = _index;
 		height = 0.6f;
@@ -230,9 +230,7 @@ public class Piece {
 					parent.map[newx,newy].occupant.hasGhost = false;
 				}
 				
-				int capturedIndex = (int)parent.map[newx,newy].occupant.index;
-				
-				parent.LogMove(x, y, newx, newy, Time.time, index, (uint) capturedIndex, type, ghost.playerNum, playerWhoCaptured);
+				parent.LogMove(x, y, newx, newy, Time.time, index, parent.map[newx,newy].occupant.index, type, ghost.playerNum, playerWhoCaptured);
 				
 				// A king capture sets mated, which stops a pawn that takes the king from also
 				// promoting.

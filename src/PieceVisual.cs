@@ -201,11 +201,9 @@ public class PieceVisual : MonoBehaviour
 		float scaleValue = (new Vector2(xOffset, yOffset).magnitude)/GameLogic.squareWidth;
 		glowTrail.transform.localScale = new Vector3(scaleValue, glowTrail.transform.localScale.y, glowTrail.transform.localScale.z);
 
-		float xValue2 = vector.x;
-		this.transform.position = new Vector3(xValue2, this.transform.position.y, this.transform.position.z);
+		this.transform.position = new Vector3(vector.x, this.transform.position.y, this.transform.position.z);
 
-		float zValue2 = vector.y;
-		this.transform.position = new Vector3(this.transform.position.x, this.transform.position.y, zValue2);
+		this.transform.position = new Vector3(this.transform.position.x, this.transform.position.y, vector.y);
 
 		sfx.clip = moveSound;
 		sfx.Play();
