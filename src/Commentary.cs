@@ -968,7 +968,6 @@ public class Commentary : MonoBehaviour
 			float clipLength = 0;
 			float start = 0;
 			float end = 0;
-			float startTime = 0;
 			int startSample = 0;
 			lastClipPlayed = string.Empty;
 			targetPitch = 1;
@@ -986,8 +985,7 @@ public class Commentary : MonoBehaviour
 				// GetData fills interleaved samples, so the buffer needs room for every channel of
 				// each sample frame.
 				float[] clipData = new float[ clipSamples * sourceClip.channels ];
-				startTime = start;
-				startSample = (int)( startTime * sourceClip.frequency );
+				startSample = (int)( start * sourceClip.frequency );
 				sourceClip.GetData( clipData, startSample );
 				clip.SetData( clipData, 0 );
 				clips[ i ] = clip;
@@ -997,7 +995,7 @@ public class Commentary : MonoBehaviour
 	public virtual void Update()
 	{
 		int pieceClipsInBuffer = 0;
-		int ambinguousStartClipsInBuffer = 0;
+		int ambiguousStartClipsInBuffer = 0;
 		int totalClipsInBuffer = 0;
 		// Piece names count separately; every other queued name, such as a square, capture or
 		// start call, counts as ambiguous and drives the faster takes and higher pitch below.
@@ -1009,7 +1007,7 @@ public class Commentary : MonoBehaviour
 			}
 			else
 			{
-				++ambinguousStartClipsInBuffer;
+				++ambiguousStartClipsInBuffer;
 			}
 		}
 		// Only one phrase is started per frame, and only once the previous one has finished, so
@@ -1031,11 +1029,11 @@ public class Commentary : MonoBehaviour
 				}
 				else if( !( lastClipPlayed == "Pawn" || lastClipPlayed == "Knight" || lastClipPlayed == "Bishop" || lastClipPlayed == "Rook" || lastClipPlayed == "Queen" || lastClipPlayed == "King" ) )
 				{
-					if( ambinguousStartClipsInBuffer == 2 )
+					if( ambiguousStartClipsInBuffer == 2 )
 					{
 						nextClip += "F";
 					}
-					else if( ambinguousStartClipsInBuffer > 2 )
+					else if( ambiguousStartClipsInBuffer > 2 )
 					{
 						nextClip += "FF";
 					}
@@ -1050,11 +1048,11 @@ public class Commentary : MonoBehaviour
 				clipBuffer.shift();
 			}
 		}
-		if( ambinguousStartClipsInBuffer > 1 )
+		if( ambiguousStartClipsInBuffer > 1 )
 		{
 			// Integer division, so pitch rises in whole steps: 2 ambiguous entries give 1.0, 3 or
 			// 4 give 2.0, 5 give 3.0.
-			targetPitch = 1.0f + ( ambinguousStartClipsInBuffer - 1 ) / 2;
+			targetPitch = 1.0f + ( ambiguousStartClipsInBuffer - 1 ) / 2;
 		}
 		else
 		{
@@ -1087,7 +1085,7 @@ public class Commentary : MonoBehaviour
 	{
 		// A type matching no GameLogic constant queues no piece name but still queues the square.
 		uint pieceType = System.Convert.ToUInt32( @params[ 0 ] );
-		uint to = System.Convert.ToUInt32( @params[ 1 ] );
+		uint xTo = System.Convert.ToUInt32( @params[ 1 ] );
 		uint yTo = System.Convert.ToUInt32( @params[ 2 ] );
 		if( pieceType == GameLogic.PAWN )
 		{
@@ -1116,7 +1114,7 @@ public class Commentary : MonoBehaviour
 		string toClip = "To";
 		// A file outside 0-7 leaves "To" without a letter, giving a name PlayList does not
 		// contain.
-		switch (to) {
+		switch (xTo) {
 		case 0: 
 			toClip += "A";
 			break;
@@ -1142,7 +1140,7 @@ public class Commentary : MonoBehaviour
 			toClip += "H";
 			break;
 		}
-		// Ranks are zero-based here but one-based in phrase names, so yTo 3 gives "ToE4" when to
+		// Ranks are zero-based here but one-based in phrase names, so yTo 3 gives "ToE4" when xTo
 		// is 4.
 		toClip += (yTo + 1).ToString();
 		clipBuffer.Add( toClip );
@@ -1223,7 +1221,7 @@ public class Commentary : MonoBehaviour
 			{
 				// Names sit at i = 3k+2, so (i-2)/3 recovers k; "Chess" at 8 gives 2.
 				clipIndex = ( i - 2 ) / 3;
-				Debug.Log( ""+" " + clipIndex + " " + inputString );
+				Debug.Log( " " + clipIndex + " " + inputString );
 			}
 		}
 		return clipIndex;
