@@ -207,7 +207,7 @@ public class GameLogic : MonoBehaviour
 			} else {
 				for (h=0; h<inputmanager.numJoysticks; h++) {
 					if (inputmanager.rawLeftBumpers [h]) {
-						ghosts [(int)currentlyCalibrating].Flash (false);
+						ghosts [currentlyCalibrating].Flash (false);
 						// Adding 15 modulo 16 steps back one slot without uint underflow. For
 						// example, 0 becomes 15.
 						currentlyCalibrating = (currentlyCalibrating + 15) % 16;
@@ -215,7 +215,7 @@ public class GameLogic : MonoBehaviour
 						ghosts [l].Flash (true);
 						waitingText.GetComponent<TextMesh> ().text = "PRESS BUTTON FOR\n PLAYER" + l;
 					} else if (inputmanager.rawRightBumpers [h]) {
-						ghosts [(int)currentlyCalibrating].Flash (false);
+						ghosts [currentlyCalibrating].Flash (false);
 						currentlyCalibrating = (currentlyCalibrating + 1) % 16;
 						l = (int)currentlyCalibrating;
 						ghosts [l].Flash (true);
@@ -765,7 +765,7 @@ public class GameLogic : MonoBehaviour
 	public virtual void SwitchPiece (uint ghostIndex, uint direction)
 	{
 		
-		Ghost g = ghosts [(int)ghostIndex];
+		Ghost g = ghosts [ghostIndex];
 
 		if (g.piece != null) {
 			if (direction == LEFT) {
@@ -921,8 +921,8 @@ public class GameLogic : MonoBehaviour
 		// hasGhost is cleared first so InhabitNextPiece can skip this piece, and the ghost moves
 		// to the first free piece in order. The ghost reference on this piece is still read when
 		// the argument is passed.
-		pieces [(int)pieceIndex].hasGhost = false;
-		InhabitNextPiece (pieces [((int)(pieceIndex))].ghost, 0);
+		pieces [pieceIndex].hasGhost = false;
+		InhabitNextPiece (pieces [pieceIndex].ghost, 0);
 	}
 
 
@@ -978,14 +978,14 @@ public class GameLogic : MonoBehaviour
 			// the other ElevatePiece calls below.
 			if (move.victimGhost == kingCapturerGhost) {
 				Debug.Log ("kingKiller unkilled");
-				ghosts [(int)kingCapturerGhost].prefab.SendMessage ("ElevatePiece", pieces [move.victim].height - 0.6F);
+				ghosts [kingCapturerGhost].prefab.SendMessage ("ElevatePiece", pieces [move.victim].height - 0.6F);
 			}
 		}
 		// During rewind only the king capturer's ghost is shown moving; the other ghosts were
 		// switched off in Checkmate.
 		if (move.ghost == kingCapturerGhost) {
-			ghosts [(int)move.ghost].MoveTo (move.fromx, move.fromy);
-			ghosts [(int)move.ghost].prefab.SendMessage ("ElevatePiece", pieces [move.piece].height - 0.6F);
+			ghosts [move.ghost].MoveTo (move.fromx, move.fromy);
+			ghosts [move.ghost].prefab.SendMessage ("ElevatePiece", pieces [move.piece].height - 0.6F);
 		}
 		// Rewind steps are spaced 0.01 s apart. readyToUndo gates Update, so only one UndoMove
 		// runs at a time.
@@ -1012,8 +1012,8 @@ public class GameLogic : MonoBehaviour
 		}		
 
 		if (move.ghost == kingCapturerGhost) {
-			ghosts [(int)move.ghost].MoveTo (move.tox, move.toy);
-			ghosts [(int)move.ghost].prefab.SendMessage ("ElevatePiece", pieces [move.piece].height - 0.6F);
+			ghosts [move.ghost].MoveTo (move.tox, move.toy);
+			ghosts [move.ghost].prefab.SendMessage ("ElevatePiece", pieces [move.piece].height - 0.6F);
 		}
 		// The delay grows linearly through the replay. With 48 moves, move 24 waits 0.4 × 24/48 =
 		// 0.2 s.
