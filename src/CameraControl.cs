@@ -24,7 +24,7 @@ public class CameraControl : MonoBehaviour
 			average += piece;
 		}
 		// An empty array divides by zero, giving NaN components.
-		average /= System.Convert.ToSingle( piecePositions.Count );
+		average /= piecePositions.Count;
 		average += new Vector3( 0, -5, 0);
 		Quaternion targetRotation = new Quaternion();
 		// The given up vector is tilted toward +z instead of using world up.
